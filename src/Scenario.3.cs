@@ -37,6 +37,7 @@ namespace TormeBex
     public enum ScenarioImageStatus
     {
         None,
+        Hide = None,
         Show,
         Fadein,
         Fadeout

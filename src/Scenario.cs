@@ -109,9 +109,9 @@ namespace TormeBex
 			if (!isExit) {
 				// シナリオ更新.
 				ScenarioReturnVal scenarioReturnVal = ScenarioReturnVal.None;
-				// The scenario only advances in the Main status, so it is held still during task
+				// The scenario only advances while no fade runs, so it is held still during task
 				// fade-in and fade-out.
-				if (gameCore.taskManager.GetStatus() == TaskStatus.Main) {
+				if (gameCore.taskManager.GetStatus() == TaskManagerStatus.None) {
 					scenarioReturnVal = scenario.Update(inputManager, audioManager);
 					if (scenarioReturnVal == ScenarioReturnVal.Terminate) {
 						// isExit keeps the terminate handling from running again on later frames.
@@ -187,7 +187,7 @@ namespace TormeBex
 			scenario.Draw(gameTime, graphics, content, soundBank, gameCore);
 
 			// フェード.
-			if (gameCore.taskManager.GetStatus() != TaskStatus.Main) {
+			if (gameCore.taskManager.GetStatus() != TaskManagerStatus.None) {
 				// GetFadeParam is scaled from 0..1 to a byte alpha for the task transition
 				// overlay.
 				byte alpha = (byte)(gameCore.taskManager.GetFadeParam() * 255.0f);
@@ -356,7 +356,7 @@ namespace TormeBex
 				// シナリオ更新.
 				ScenarioReturnVal scenarioReturnVal = ScenarioReturnVal.None;
 				// Scenario progress is held while the task manager is fading.
-				if (gameCore.taskManager.GetStatus() == TaskStatus.Main) {
+				if (gameCore.taskManager.GetStatus() == TaskManagerStatus.None) {
 					scenarioReturnVal = scenario.Update(inputManager, audioManager);
 					if (scenarioReturnVal == ScenarioReturnVal.Terminate) {
 						isExit = true;
@@ -424,7 +424,7 @@ namespace TormeBex
 			scenario.Draw(gameTime, graphics, content, soundBank, gameCore);
 
 			// フェード.
-			if (gameCore.taskManager.GetStatus() != TaskStatus.Main) {
+			if (gameCore.taskManager.GetStatus() != TaskManagerStatus.None) {
 				byte alpha = (byte)(gameCore.taskManager.GetFadeParam() * 255.0f);
 				gameCore.drawManager.DrawFade(graphics, content, gameCore.effectColor, new Microsoft.Xna.Framework.Graphics.Color(0, 0, 0, alpha));
 			}

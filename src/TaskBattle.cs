@@ -42,7 +42,7 @@ namespace TormeBex
         //サウンド管理
         private AudioManager audioManager = new AudioManager();
         //サブジェクティブカメラ
-        private SubjectivityCameraManager cameraManager = new SubjectivityCameraManager();
+        private SceneCameraManager cameraManager = new SceneCameraManager();
 
         //--------------------------------------------------------------------------------
         //game object
@@ -762,7 +762,7 @@ namespace TormeBex
             }
 
             //フェード
-            if (gameCore.taskManager.GetStatus() != TaskStatus.Normal)
+            if (gameCore.taskManager.GetStatus() != TaskManagerStatus.None)
             {
                 // A fade parameter between 0 and 1 is scaled to a byte alpha; for example, 0.5
                 // gives 127.

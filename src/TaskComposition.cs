@@ -684,7 +684,7 @@ public class TaskComposition : TaskBase
 
         //----------------------------------------
         // フェード
-        if( TaskStatus.Through != gameCore.taskManager.GetStatus() )
+        if( TaskManagerStatus.None != gameCore.taskManager.GetStatus() )
         {
             // While the task manager is fading, a black overlay is drawn with alpha equal to the
             // fade parameter scaled to 0..255.
@@ -955,7 +955,7 @@ public class TaskComposition : TaskBase
 
             // Holding the right shoulder doubles the walk speed and also halves the footstep
             // interval below.
-            if(((inputManager.GetStatePressed() & (int)InputStatus.RightShoulder) != 0))
+            if(((inputManager.GetStatePressed() & (int)InputButton.RightShoulder) != 0))
             {
                 speed = 6.0f;
             }
@@ -999,7 +999,7 @@ public class TaskComposition : TaskBase
 
                 //----------
                 // インターバル設定
-                if(((inputManager.GetStatePressed() & (int)InputStatus.RightShoulder) != 0))
+                if(((inputManager.GetStatePressed() & (int)InputButton.RightShoulder) != 0))
                 {
                     cursorMoveSeInterval = 15;
                 }
@@ -1020,7 +1020,7 @@ public class TaskComposition : TaskBase
         // コマンド処理
         //====================================================================================================
 
-        if((inputManager.GetStateDown() & (int)InputStatus.Start) != 0)
+        if((inputManager.GetStateDown() & (int)InputButton.Start) != 0)
         {
             // Start toggles between the near camera and the far camera.
             cameraMode ++;

@@ -93,7 +93,7 @@ namespace TormeBex
 
 			// During a task transition, a black overlay is drawn whose alpha follows the fade
 			// parameter. For example, 0.5 gives alpha 127.
-			if( gameCore.taskManager.GetStatus() != TaskStatus.Normal )
+			if( gameCore.taskManager.GetStatus() != TaskManagerStatus.None )
 			{
 				byte alpha = (byte)( gameCore.taskManager.GetFadeParam() * 255.0f );
 				gameCore.drawManager.DrawFade( graphics, content, gameCore.effectColor, new Color( (byte)0, (byte)0, (byte)0, alpha ) );

@@ -226,7 +226,7 @@ namespace TormeBex
 
             // During a task transition a black overlay is drawn whose alpha follows the fade
             // parameter, e.g. 0.5 gives 127.
-            if (gameCore.taskManager.GetStatus() != TaskStatus.None)
+            if (gameCore.taskManager.GetStatus() != TaskManagerStatus.None)
             {
                 Microsoft.Xna.Framework.Graphics.Color color;
                 byte a = (byte)(gameCore.taskManager.GetFadeParam() * 255.0f);

@@ -25,4 +25,33 @@ namespace TormeBex
         Active,
         Show
     }
+
+    /// <summary>
+    /// param1 of a Sound message: 0 from UserInterfaceText, 1 from UserInterfaceList.
+    /// </summary>
+    public enum UserInterfaceSoundParam
+    {
+        Decide,
+        Cursor
+    }
+
+    /// <summary>
+    /// param2 of a Sound message with param1 Decide.
+    /// </summary>
+    public enum UserInterfaceSoundDecideParam
+    {
+        Decide,
+        Cancel
+    }
+
+    /// <summary>
+    /// param2 of a Sound message with param1 Cursor: UserInterfaceList sends 0 on decide, 1 on
+    /// cancel and 2 on a cursor move.
+    /// </summary>
+    public enum UserInterfaceSoundCursorParam
+    {
+        Focus,
+        Move,
+        Error
+    }
 }

@@ -27,6 +27,14 @@ namespace TormeBex
 		}
 		TextAlign textAlign = TextAlign.Left;
 
+		/// <summary>
+		/// param1 of the Command message sent when a row is decided.
+		/// </summary>
+		public enum Command
+		{
+			Decide
+		}
+
 		int select;
 		int display;
 		int displayMax;
