@@ -189,6 +189,8 @@ namespace TormeBex
 
             //ステージ設定
             int stageNo = gameCore.stageManager.OnEvent(StageEvent.GetStageNo, 0);
+            // Each battle counts its own turns, hit points and damage for the battle result.
+            gameCore.stageManager.OnEvent(StageEvent.ResetStageData, 0);
 
             textureEnemyAll[0] = gameCore.textureVisualEnemy00;
             textureEnemyAll[1] = gameCore.textureVisualEnemy01;

@@ -56,12 +56,104 @@ namespace Tests
 			return Frame > maxFrames ? null : pad( this );
 		}
 
+		Queue<string> keys = new Queue<string>();
+
+		/// <summary>
+		/// Queues presses, each followed by a frame with nothing held.
+		/// </summary>
+		public Session Press( params string[] buttons )
+		{
+			foreach( string button in buttons ) {
+				keys.Enqueue( button );
+				keys.Enqueue( "" );
+			}
+			return this;
+		}
+
+		/// <summary>
+		/// The next queued press, or nothing; null (the input ends) once `done` holds.
+		/// </summary>
+		public string Keys( Func<Session, bool> done )
+		{
+			if( done( this ) ) return null;
+			if( Fading || keys.Count == 0 ) return "";
+			return keys.Dequeue();
+		}
+
+		/// <summary>
+		/// Boots, then plays: the queued presses in menus, the composition solved with spell 0,
+		/// A tapped elsewhere; the input ends once `done` holds.
+		/// </summary>
+		public string Play( Func<Session, bool> done )
+		{
+			if( Frame == 1 ) return "A";
+			if( done( this ) ) return null;
+			if( Fading ) return "";
+			if( Task is TaskTitle || Task is TaskSavePoint || Task is TaskGameover ) return keys.Count == 0 ? "" : keys.Dequeue();
+			if( Task is TaskComposition ) return Compose( 0, true );
+			return Tap();
+		}
+
 		/// <summary>
 		/// Presses A every other frame: enough to read through any story or message.
 		/// </summary>
 		public string Tap() { return Frame % 2 == 0 ? "A" : ""; }
 
 		public List<string> Printed() { return new List<string>( Output.ToString().Split( Environment.NewLine, StringSplitOptions.RemoveEmptyEntries ) ); }
+
+		public static T Field<T>( object owner, string name )
+		{
+			return (T)owner.GetType().GetField( name, BindingFlags.NonPublic | BindingFlags.Instance ).GetValue( owner );
+		}
+
+		/// <summary>
+		/// Plays the composition task: keeps the cat (row 0 of the skip question), chooses spell
+		/// `spell` and, when `solve`, walks the cat with the left stick to each cell the seeded
+		/// scramble changed and presses A there; otherwise presses B until the changes run out.
+		/// </summary>
+		public string Compose( int spell, bool solve )
+		{
+			TaskComposition composition = (TaskComposition)Task;
+			CompositionStatus status = Field<CompositionStatus>( composition, "status" );
+			if( status == CompositionStatus.SkipSelect ) return Tap();
+			if( status == CompositionStatus.MagicSelect ) {
+				Core.random = new Random( 7 );
+				centers = null;
+				return Frame % 2 == 0 ? "" : Field<UserInterfaceList>( composition, "uiMagic" ).GetSelect() < spell ? "Down" : "A";
+			}
+			if( status != CompositionStatus.Composition || Frame % 2 == 0 ) return "";
+			if( !solve ) return "B";
+			if( centers == null ) centers = Scramble( new Random( 7 ), Core.listMagicData[ Field<int>( composition, "magicId" ) ].shuffleTime );
+			Vector3 cursor = Field<Vector3>( composition, "cursor" );
+			float dx = ( centers[ 0 ] % 5 - 2 ) * 200 - cursor.X;
+			float dz = ( centers[ 0 ] / 5 - 2 ) * 200 - cursor.Z;
+			if( Math.Abs( dx ) < 50 && Math.Abs( dz ) < 50 ) {
+				centers.RemoveAt( 0 );
+				return "A";
+			}
+			// With the camera unturned, the stick's X moves the cat toward -X and its Y toward +Z.
+			return "LeftThumb=" + ( Math.Abs( dx ) < 50 ? 0 : -Math.Sign( dx ) ) + "," + ( Math.Abs( dz ) < 50 ? 0 : Math.Sign( dz ) );
+		}
+
+		List<int> centers;
+
+		/// <summary>
+		/// The cells the puzzle's scramble turned back, as the composition task draws them.
+		/// </summary>
+		static List<int> Scramble( Random random, int times )
+		{
+			List<int> cells = new List<int>();
+			int oldX = -1, oldY = -1;
+			for( int n = 0; n < times; n++ ) {
+				int x, y;
+				do x = random.Next( 0, 4 ); while( x == oldX );
+				do y = random.Next( 0, 4 ); while( y == oldY );
+				oldX = x;
+				oldY = y;
+				cells.Add( x + y * 5 );
+			}
+			return cells;
+		}
 
 		/// <summary>
 		/// Pad lines that boot to the title and wait out its fade-in.
