@@ -188,6 +188,23 @@ namespace Tests
 		}
 
 		protected override void Update( GameTime gameTime ) { frame( count++ ); }
+
+		/// <summary>
+		/// What the action prints.
+		/// </summary>
+		public static string Printed( Action action )
+		{
+			TextWriter oldOut = Console.Out;
+			StringWriter output = new StringWriter();
+			Console.SetOut( output );
+			try {
+				action();
+			}
+			finally {
+				Console.SetOut( oldOut );
+			}
+			return output.ToString().Replace( "\r", "" );
+		}
 	}
 
 	/// <summary>
