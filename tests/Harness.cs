@@ -156,6 +156,25 @@ namespace Tests
 		}
 
 		/// <summary>
+		/// Makes the given task the first one run, in place of the boot screen.
+		/// </summary>
+		public string StartAt( TaskBase task )
+		{
+			Core.taskManager = new TaskManager( null, null, null, Core, task, 60 );
+			return "";
+		}
+
+		/// <summary>
+		/// A game whose content is loaded and whose first frame has not run.
+		/// </summary>
+		public static Session Loaded()
+		{
+			Session s = new Session();
+			s.Run( x => null );
+			return s;
+		}
+
+		/// <summary>
 		/// Pad lines that boot to the title and wait out its fade-in.
 		/// </summary>
 		public static readonly string[] Boot = { "A", "*130" };
