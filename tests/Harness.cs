@@ -227,6 +227,34 @@ namespace Tests
 	}
 
 	/// <summary>
+	/// Points the storage device at a new folder (or, with `broken`, at a file, where no folder
+	/// can be made) for one test.
+	/// </summary>
+	public sealed class Storage : IDisposable
+	{
+		public readonly string Root = Path.Combine( Path.GetTempPath(), "storage-" + Guid.NewGuid().ToString( "N" ) );
+
+		public Storage( bool broken = false )
+		{
+			if( broken ) File.WriteAllText( Root, "" );
+			Environment.SetEnvironmentVariable( "XNA_STORAGE_ROOT", Root );
+		}
+
+		public void Dispose()
+		{
+			Environment.SetEnvironmentVariable( "XNA_STORAGE_ROOT", null );
+			if( File.Exists( Root ) ) File.Delete( Root );
+			if( Directory.Exists( Root ) ) Directory.Delete( Root, true );
+		}
+
+		/// <summary>
+		/// Saves or loads through the storage selector, as the save point and the title do.
+		/// </summary>
+		public static SaveLoadResult Save( StageManager stageManager ) { return stageManager.Save( Guide.BeginShowStorageDeviceSelector( PlayerIndex.One, null, null ) ); }
+		public static SaveLoadResult Load( StageManager stageManager ) { return stageManager.Load( Guide.BeginShowStorageDeviceSelector( PlayerIndex.One, null, null ) ); }
+	}
+
+	/// <summary>
 	/// Turns trial mode off for one test and back on after it.
 	/// </summary>
 	public sealed class FullVersion : IDisposable
