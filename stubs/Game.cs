@@ -47,7 +47,7 @@ namespace Microsoft.Xna.Framework
 
 		public GameServiceContainer Services { get; private set; }
 		public GameComponentCollection Components { get; private set; }
-		public ContentManager Content { get; set; }
+		public ContentManager Content { get; private set; }
 		public bool IsFixedTimeStep { get; set; }
 		public GraphicsDevice GraphicsDevice { get { return graphicsDeviceManager == null ? null : graphicsDeviceManager.GraphicsDevice; } }
 
@@ -115,7 +115,7 @@ namespace Microsoft.Xna.Framework
 				e.GraphicsDeviceInformation = information;
 				PreparingDeviceSettings( this, e );
 			}
-			GraphicsDevice = new GraphicsDevice( information.PresentationParameters );
+			GraphicsDevice = new GraphicsDevice();
 		}
 	}
 }

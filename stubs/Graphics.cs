@@ -55,8 +55,6 @@ namespace Microsoft.Xna.Framework.Graphics
 
 	public class GraphicsDevice
 	{
-		public GraphicsDevice( PresentationParameters presentationParameters ) { PresentationParameters = presentationParameters; }
-		public PresentationParameters PresentationParameters { get; private set; }
 		public VertexDeclaration VertexDeclaration { get; set; }
 		public void Clear( Color color ) { }
 		public void DrawUserPrimitives<T>( PrimitiveType primitiveType, T[] vertexData, int vertexOffset, int primitiveCount ) where T : struct { }

@@ -192,18 +192,13 @@ namespace Tests
 		public static string Run( string pad, Action<int> frame )
 		{
 			TextReader oldIn = Console.In;
-			TextWriter oldOut = Console.Out;
-			StringWriter output = new StringWriter();
 			Console.SetIn( new StringReader( pad ) );
-			Console.SetOut( output );
 			try {
-				new Frames { frame = frame }.Run();
+				return Printed( () => new Frames { frame = frame }.Run() );
 			}
 			finally {
 				Console.SetIn( oldIn );
-				Console.SetOut( oldOut );
 			}
-			return output.ToString();
 		}
 
 		protected override void Update( GameTime gameTime ) { frame( count++ ); }
