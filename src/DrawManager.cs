@@ -39,11 +39,15 @@ namespace TormeBex
 			float temp;
 			if( spriteAttribute == SpriteAttribute.HorizontalReverse || spriteAttribute == SpriteAttribute.AllReverse )
 			{
-				temp = u1; u1 = u2; u2 = temp;
+				temp = u1;
+				u1 = u2;
+				u2 = temp;
 			}
 			if( spriteAttribute == SpriteAttribute.VerticalReverse || spriteAttribute == SpriteAttribute.AllReverse )
 			{
-				temp = v1; v1 = v2; v2 = temp;
+				temp = v1;
+				v1 = v2;
+				v2 = temp;
 			}
 			effect.Parameters[ "tex0_Tex" ].SetValue( texture );
 			DrawQuad( graphics, effect, x, y, width, height, u1, v1, u2, v2, color, color );
