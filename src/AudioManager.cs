@@ -79,11 +79,15 @@ namespace TormeBex
 			track.name = name;
 			track.wait = wait;
 			listCache.Remove(track);
-			// A track matching a queued one in name and wait is not queued again and is not
-			// returned to the pool.
+			// A track matching a queued one in name and wait is not queued again; it goes back
+			// to the pool.
 			if (IsExistTrack(listRequestPlay, track) == false)
 			{
 				listRequestPlay.Add(track);
+			}
+			else
+			{
+				listCache.Add(track);
 			}
 		}
 		public void RequestPlay(string name)
@@ -103,6 +107,10 @@ namespace TormeBex
 			if (IsExistTrack(listRequestStop, track) == false)
 			{
 				listRequestStop.Add(track);
+			}
+			else
+			{
+				listCache.Add(track);
 			}
 		}
 		public void RequestStop(string name)

@@ -511,12 +511,15 @@ public class GameCore {
 		int   qualityLevels = 0;
 
 		//マルチサンプリングタイプ 取得
-		graphicsAdapter.CheckDeviceMultiSampleType( DeviceType.Hardware, displayFormat, false, MultiSampleType.FourSamples,  out qualityLevels );	//マルチサンプリングタイプ チェック
-		//プレゼンテーションパラメータ 設定
-		presentationParameters.MultiSampleType = MultiSampleType.FourSamples;	//マルチサンプリングタイプ
-		// The quality index is zero-based, so the highest level the adapter reported for four
-		// samples is one less than the count; for example, a count of 4 gives quality 3.
-		presentationParameters.MultiSampleQuality = qualityLevels-1;			//マルチサンプリングクオリティ
+		// An adapter without four-sample support keeps the default parameters (no multisampling).
+		if( graphicsAdapter.CheckDeviceMultiSampleType( DeviceType.Hardware, displayFormat, false, MultiSampleType.FourSamples,  out qualityLevels ) )	//マルチサンプリングタイプ チェック
+		{
+			//プレゼンテーションパラメータ 設定
+			presentationParameters.MultiSampleType = MultiSampleType.FourSamples;	//マルチサンプリングタイプ
+			// The quality index is zero-based, so the highest level the adapter reported for four
+			// samples is one less than the count; for example, a count of 4 gives quality 3.
+			presentationParameters.MultiSampleQuality = qualityLevels-1;			//マルチサンプリングクオリティ
+		}
 	}
 
 }//class

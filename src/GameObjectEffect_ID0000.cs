@@ -42,8 +42,8 @@ namespace TormeBex
 		{
 			// 引数を退避.
 			this.gameObjectCache	= gameObjectCache;
-			// The scale starts at scaleFrom so a draw before the first Move already matches the
-			// start of the interpolation.
+			// The scale and colour start at scaleFrom and renderColorFrom so a draw before the
+			// first Move already matches the start of the interpolation.
 			this.position.X			= position.X;
 			this.position.Y			= position.Y;
 			this.position.Z			= position.Z;
@@ -63,6 +63,7 @@ namespace TormeBex
 			this.renderColorFrom.Y	= renderColorFrom.Y;
 			this.renderColorFrom.Z	= renderColorFrom.Z;
 			this.renderColorFrom.W	= renderColorFrom.W;
+			this.renderColor		= renderColorFrom;
 			this.renderColorTo.X	= renderColorTo.X;
 			this.renderColorTo.Y	= renderColorTo.Y;
 			this.renderColorTo.Z	= renderColorTo.Z;

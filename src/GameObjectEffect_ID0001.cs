@@ -73,6 +73,7 @@ namespace TormeBex
 			this.renderColorFrom.Y = renderColorFrom.Y;
 			this.renderColorFrom.Z = renderColorFrom.Z;
 			this.renderColorFrom.W = renderColorFrom.W;
+			renderColor = renderColorFrom;
 
 			//描画色(To)
 			this.renderColorTo.X = renderColorTo.X;

@@ -145,8 +145,7 @@ namespace TormeBex
         }
         /// <summary>
         /// Always returns false so the Update loop runs the new state or next line in the same
-        /// frame; a line with an unknown keyword is neither advanced nor changed, so Update would
-        /// loop on it forever.
+        /// frame; a blank line or one with an unknown keyword is passed over.
         /// </summary>
         private bool ProcessCommand( InputManager inputManager, AudioManager audioManager )
         {
@@ -232,13 +231,13 @@ namespace TormeBex
                     {
                         audioManager.RequestStop( sound.bgm );
                     }
-                    // Naming "null" stops the music but leaves sound.bgm on the old name, so a
-                    // later stop is requested for it again.
+                    // Naming "null" stops the music and records "null", so naming the same
+                    // track again plays it.
                     if ( bgm != "null" )
                     {
                         audioManager.RequestPlay( bgm );
-                        sound.bgm = bgm;
                     }
+                    sound.bgm = bgm;
                 }
                 scriptPtr++;
             }
@@ -255,8 +254,8 @@ namespace TormeBex
                     if ( voice != "null" )
                     {
                         audioManager.RequestPlay( voice );
-                        sound.voice = voice;
                     }
+                    sound.voice = voice;
                 }
                 scriptPtr++;
             }
@@ -325,6 +324,10 @@ namespace TormeBex
                 expansionCommandData.command = part[ 1 ];
                 expansionCommandData.param = part[ 2 ];
                 EnterExpansionCommand();
+            }
+            else
+            {
+                scriptPtr++;
             }
             return false;
         }

@@ -414,9 +414,8 @@ namespace TormeBex
                     {
                         // Each level step lowers the damage multiplier by 25 points from 150:
                         // level 0 gives 150% damage, level 2 gives 100%, level 4 gives 50%, and
-                        // level 6 or higher gives zero or negative damage, which the clamp below
-                        // then treats as no damage.
-                        int magicLevel = (150 - (gameCore.stageManager.OnEvent(StageEvent.GetLevel, 0) * 25));
+                        // level 6 or higher gives no damage.
+                        int magicLevel = Math.Max(0, 150 - (gameCore.stageManager.OnEvent(StageEvent.GetLevel, 0) * 25));
                         // Integer math multiplies before dividing so the percentage is kept; for
                         // example a base of 840 at level 1 (magicLevel 125) gives 840 * 125 / 100
                         // = 1050.

@@ -906,9 +906,9 @@ public class TaskComposition : TaskBase
         {
             do
             {
-                // Random.Next's upper bound is exclusive, so the scramble centres are only in
-                // columns and rows 0..3. Column 4 and row 4 are never a centre.
-                pointX = gameCore.random.Next(0, 4);
+                // Random.Next's upper bound is exclusive, so the scramble centres cover columns
+                // and rows 0..4.
+                pointX = gameCore.random.Next(0, 5);
             }
             while(pointX == oldX);
 
@@ -916,7 +916,7 @@ public class TaskComposition : TaskBase
 
             do
             {
-                pointY = gameCore.random.Next(0, 4);
+                pointY = gameCore.random.Next(0, 5);
             }
             while(pointY == oldY);
 

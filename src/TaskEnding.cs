@@ -59,12 +59,14 @@ namespace TormeBex
         private string stringEndingCredit12_2 = "ほしぞら工房";
 
         /// <summary>
-        /// Rebuilds the lists on each start so a second run does not append duplicates. display and
-        /// displayFrameCnt are not reset here.
+        /// Rebuilds the lists and goes back to the first card on each start, so a second run does
+        /// not append duplicates or open on the last card.
         /// </summary>
         public void Start(GraphicsDeviceManager graphics, ContentManager content, SoundBank soundBank, GameCore gameCore)
         {
             this.isExit = false;
+            this.display = 0;
+            this.displayFrameCnt = 0;
             this.inputManager.Initialize(gameCore.currentPlayerIndex);
             this.audioManager.Initialize();
             for (int i = 0; i < this.listCredit.Length; i++)

@@ -51,7 +51,7 @@ namespace TormeBex
 
 			int xPos = scroll;
 			// Copies of the string are laid end to end until the screen width is covered, so the
-			// ticker shows no gap.
+			// ticker shows no gap; an empty string is drawn once.
 			do {
 				gameCore.drawManager.DrawText(
 					graphics,
@@ -66,7 +66,7 @@ namespace TormeBex
 					telop
 				);
 				xPos += telop.Length * 32;
-			} while (xPos < 1280);
+			} while (xPos < 1280 && telop.Length > 0);
 		}
 	}
 }

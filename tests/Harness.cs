@@ -146,8 +146,8 @@ namespace Tests
 			int oldX = -1, oldY = -1;
 			for( int n = 0; n < times; n++ ) {
 				int x, y;
-				do x = random.Next( 0, 4 ); while( x == oldX );
-				do y = random.Next( 0, 4 ); while( y == oldY );
+				do x = random.Next( 0, 5 ); while( x == oldX );
+				do y = random.Next( 0, 5 ); while( y == oldY );
 				oldX = x;
 				oldY = y;
 				cells.Add( x + y * 5 );

@@ -130,17 +130,23 @@ namespace Tests
 		public void TheEndingShowsTwelveCardsWithItsMusicAndAOnTheLastReturnsToTheTitle()
 		{
 			Session s = new Session();
-			int lastCard = 0;
+			int[] lastCard = new int[ 2 ];
+			int run = 0, start = 1;
 			s.Run( x => {
 				if( x.Frame == 1 ) return x.StartAt( x.Core.taskEnding );
-				if( !( x.Task is TaskEnding ) ) return null;
+				if( !( x.Task is TaskEnding ) ) {
+					// The ending a second time, back from the title, starts again from its first card.
+					if( ++run == 2 ) return null;
+					start = x.Frame;
+					return x.StartAt( x.Core.taskEnding );
+				}
 				if( Session.Field<int>( x.Task, "display" ) < 12 ) return x.Tap();
-				if( lastCard == 0 ) lastCard = x.Frame;
+				if( lastCard[ run ] == 0 ) lastCard[ run ] = x.Frame - start + 1;
 				return x.Tap();
 			} );
 			Assert.IsType<TaskTitle>( s.Task );
 			// The fade-in, then twelve cards of 421 frames each.
-			Assert.Equal( 61 + 12 * 421 + 1, lastCard );
+			Assert.Equal( new[] { 61 + 12 * 421 + 1, 61 + 12 * 421 + 1 }, lastCard );
 			Assert.Equal( "play bgm_ending", s.Printed()[ 0 ] );
 		}
 

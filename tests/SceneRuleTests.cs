@@ -116,6 +116,19 @@ namespace Tests
 			Assert.Contains( "play se63\n", printed );
 			Assert.DoesNotContain( "play se64\n", printed );
 			Assert.EndsWith( "play again\n", printed );
+
+			// A request already queued goes back to the pool.
+			audio = new AudioManager();
+			audio.Initialize();
+			printed = Frames.Printed( () => {
+				for( int i = 0; i < 70; i++ ) {
+					audio.RequestPlay( "se" );
+					audio.RequestStop( "se", 1 );
+				}
+				audio.RequestPlay( "again" );
+				audio.RequestExecute( soundBank );
+			} );
+			Assert.Equal( "play se\nplay again\n", printed );
 		}
 
 		/// <summary>
@@ -178,6 +191,10 @@ namespace Tests
 				"bgm,m1", "bgm,m1", "bgm,m2", "voice,v1", "setconsecutivevoice,2,c_,9", "consecutivevoice,2", "consecutivevoice,2", "se,s", "voice,null", "bgm,null" );
 			// One frame's requests: the plays, then the stops.
 			Assert.Equal( "play m1\nplay m2\nplay v1\nplay c_0009\nplay c_0010\nplay s\nstop m1\nstop v1\nstop c_0009\nstop c_0010\nstop m2\n", printed );
+
+			// A stopped track named again plays again; blank and unknown lines are passed over.
+			RunScript( "\n\n\n\n", out printed, null, "bgm,m1", "bgm,null", "", "bgmm,m2", "waittime,1", "bgm,m1" );
+			Assert.Equal( "play m1\nstop m1\nplay m1\n", printed );
 		}
 
 		[Fact]
