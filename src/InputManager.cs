@@ -18,10 +18,6 @@ namespace TormeBex
 
 		// controller states
 		int statePressed;
-		/// <summary>
-		/// Bits 1, 2, 4 and 8 are up, down, left and right; 16 to 128 are A, B, X and Y; 256 and
-		/// 512 are the triggers; 1024 to 32768 are the shoulders, stick clicks, Start and Back.
-		/// </summary>
 		int statePressedOld;
 		int stateDown;
 		int stateUp;
@@ -45,32 +41,32 @@ namespace TormeBex
 			this.statePressedOld = this.statePressed;
 			this.statePressed = 0;
 
-			if( GamePad.GetState( playerIndex ).DPad.Up == ButtonState.Pressed         ) this.statePressed |=  1;
-			if( GamePad.GetState( playerIndex ).DPad.Down == ButtonState.Pressed       ) this.statePressed |=  2;
-			if( GamePad.GetState( playerIndex ).DPad.Left == ButtonState.Pressed       ) this.statePressed |=  4;
-			if( GamePad.GetState( playerIndex ).DPad.Right == ButtonState.Pressed      ) this.statePressed |=  8;
+			if( GamePad.GetState( playerIndex ).DPad.Up == ButtonState.Pressed         ) this.statePressed |= (int)InputButton.Up;
+			if( GamePad.GetState( playerIndex ).DPad.Down == ButtonState.Pressed       ) this.statePressed |= (int)InputButton.Down;
+			if( GamePad.GetState( playerIndex ).DPad.Left == ButtonState.Pressed       ) this.statePressed |= (int)InputButton.Left;
+			if( GamePad.GetState( playerIndex ).DPad.Right == ButtonState.Pressed      ) this.statePressed |= (int)InputButton.Right;
 
 			// The left stick sets the same bits as the D-pad once it passes 0.1, so both count as
 			// one direction input.
-			if( GamePad.GetState( playerIndex ).ThumbSticks.Left.Y >= +0.1f            ) this.statePressed |=  1;
-			if( GamePad.GetState( playerIndex ).ThumbSticks.Left.Y <= -0.1f            ) this.statePressed |=  2;
-			if( GamePad.GetState( playerIndex ).ThumbSticks.Left.X <= -0.1f            ) this.statePressed |=  4;
-			if( GamePad.GetState( playerIndex ).ThumbSticks.Left.X >= +0.1f            ) this.statePressed |=  8;
+			if( GamePad.GetState( playerIndex ).ThumbSticks.Left.Y >= +0.1f            ) this.statePressed |= (int)InputButton.Up;
+			if( GamePad.GetState( playerIndex ).ThumbSticks.Left.Y <= -0.1f            ) this.statePressed |= (int)InputButton.Down;
+			if( GamePad.GetState( playerIndex ).ThumbSticks.Left.X <= -0.1f            ) this.statePressed |= (int)InputButton.Left;
+			if( GamePad.GetState( playerIndex ).ThumbSticks.Left.X >= +0.1f            ) this.statePressed |= (int)InputButton.Right;
 
-			if( GamePad.GetState( playerIndex ).Buttons.A == ButtonState.Pressed       ) this.statePressed |= 16;
-			if( GamePad.GetState( playerIndex ).Buttons.B == ButtonState.Pressed       ) this.statePressed |= 32;
-			if( GamePad.GetState( playerIndex ).Buttons.X == ButtonState.Pressed       ) this.statePressed |= 64;
-			if( GamePad.GetState( playerIndex ).Buttons.Y == ButtonState.Pressed       ) this.statePressed |= 128;
+			if( GamePad.GetState( playerIndex ).Buttons.A == ButtonState.Pressed       ) this.statePressed |= (int)InputButton.A;
+			if( GamePad.GetState( playerIndex ).Buttons.B == ButtonState.Pressed       ) this.statePressed |= (int)InputButton.B;
+			if( GamePad.GetState( playerIndex ).Buttons.X == ButtonState.Pressed       ) this.statePressed |= (int)InputButton.X;
+			if( GamePad.GetState( playerIndex ).Buttons.Y == ButtonState.Pressed       ) this.statePressed |= (int)InputButton.Y;
 
-			if( GamePad.GetState( playerIndex ).Buttons.LeftShoulder == ButtonState.Pressed    ) this.statePressed |= 1024;
-			if( GamePad.GetState( playerIndex ).Buttons.RightShoulder == ButtonState.Pressed   ) this.statePressed |= 2048;
-			if( GamePad.GetState( playerIndex ).Buttons.LeftStick == ButtonState.Pressed       ) this.statePressed |= 4096;
-			if( GamePad.GetState( playerIndex ).Buttons.RightStick == ButtonState.Pressed      ) this.statePressed |= 8192;
-			if( GamePad.GetState( playerIndex ).Buttons.Start == ButtonState.Pressed           ) this.statePressed |= 16384;
-			if( GamePad.GetState( playerIndex ).Buttons.Back == ButtonState.Pressed            ) this.statePressed |= 32768;
+			if( GamePad.GetState( playerIndex ).Buttons.LeftShoulder == ButtonState.Pressed    ) this.statePressed |= (int)InputButton.LeftShoulder;
+			if( GamePad.GetState( playerIndex ).Buttons.RightShoulder == ButtonState.Pressed   ) this.statePressed |= (int)InputButton.RightShoulder;
+			if( GamePad.GetState( playerIndex ).Buttons.LeftStick == ButtonState.Pressed       ) this.statePressed |= (int)InputButton.LeftStick;
+			if( GamePad.GetState( playerIndex ).Buttons.RightStick == ButtonState.Pressed      ) this.statePressed |= (int)InputButton.RightStick;
+			if( GamePad.GetState( playerIndex ).Buttons.Start == ButtonState.Pressed           ) this.statePressed |= (int)InputButton.Start;
+			if( GamePad.GetState( playerIndex ).Buttons.Back == ButtonState.Pressed            ) this.statePressed |= (int)InputButton.Back;
 
-			if( GamePad.GetState( playerIndex ).Triggers.Left >= 0.1f                    ) this.statePressed |= 256;
-			if( GamePad.GetState( playerIndex ).Triggers.Right >= 0.1f                   ) this.statePressed |= 512;
+			if( GamePad.GetState( playerIndex ).Triggers.Left >= 0.1f                    ) this.statePressed |= (int)InputButton.LeftTrigger;
+			if( GamePad.GetState( playerIndex ).Triggers.Right >= 0.1f                   ) this.statePressed |= (int)InputButton.RightTrigger;
 
 			// Down holds bits that just became pressed this frame; up holds bits that just became
 			// released.

@@ -361,8 +361,8 @@ namespace TormeBex
         }
         private bool ProcessText( InputManager inputManager, AudioManager audioManager )
         {
-            // Pressing the button with value 16 jumps the typing to its end.
-            if ( inputManager.GetStateDown() == 16 )
+            // Pressing A jumps the typing to its end.
+            if ( inputManager.GetStateDown() == (int)InputButton.A )
             {
                 frameCnt = frame;
             }
@@ -395,7 +395,7 @@ namespace TormeBex
         }
         private bool ProcessWaitkeypress( InputManager inputManager, AudioManager audioManager )
         {
-            if ( inputManager.GetStateDown() == 16 )
+            if ( inputManager.GetStateDown() == (int)InputButton.A )
             {
                 TextClear();
                 EnterStatusCommand();

@@ -649,10 +649,8 @@ namespace TormeBex
                 case BattleStatus.KeyWait:
                     if (textMessage.IsDisplayAll() == true)
                     {
-                        // Bit 16 of the state taken from GetStateDown() is the button this code
-                        // waits on; it moves to the next state only once every queued message has
-                        // been shown.
-                        if ((inputManager.GetStateDown() & 16) != 0)
+                        // A moves to the next state only once every queued message has been shown.
+                        if ((inputManager.GetStateDown() & (int)InputButton.A) != 0)
                         {
                             if (textClear)
                             {
