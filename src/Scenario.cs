@@ -177,7 +177,7 @@ namespace TormeBex
                     image[ index ].status = ScenarioImageStatus.Fadeout;
                     EnterStatusImage();
                 }
-                else if ( image[ index ].status == ScenarioImageStatus.Hide )
+                else if ( image[ index ].status == ScenarioImageStatus.None )
                 {
                     image[ index ].status = ScenarioImageStatus.Fadein;
                     image[ index ].name = name;
@@ -479,7 +479,7 @@ namespace TormeBex
         {
             for ( int i = 0; i < image.Length; i++ )
             {
-                if ( image[ i ].status != ScenarioImageStatus.Hide )
+                if ( image[ i ].status != ScenarioImageStatus.None )
                 {
                     Texture2D texture;
                     // A name never passed to SetTexture gives null here and fails at

@@ -37,7 +37,6 @@ namespace TormeBex
     public enum ScenarioImageStatus
     {
         None,
-        Hide = None,
         Show,
         Fadein,
         Fadeout

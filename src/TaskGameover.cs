@@ -105,15 +105,15 @@ namespace TormeBex
 				}
 				else if (param1 == (int)UserInterfaceSoundParam.Cursor)
 				{
-					if (param2 == (int)UserInterfaceSoundCursorParam.Focus)
+					if (param2 == (int)UserInterfaceSoundCursorParam.Decide)
 					{
 						audioManager.RequestPlay("se_system_ok");
 					}
-					else if (param2 == (int)UserInterfaceSoundCursorParam.Move)
+					else if (param2 == (int)UserInterfaceSoundCursorParam.Cancel)
 					{
 						audioManager.RequestPlay("se_system_cancel");
 					}
-					else if (param2 == (int)UserInterfaceSoundCursorParam.Error)
+					else if (param2 == (int)UserInterfaceSoundCursorParam.Move)
 					{
 						audioManager.RequestPlay("se_system_cancel");
 					}

@@ -45,13 +45,12 @@ namespace TormeBex
     }
 
     /// <summary>
-    /// param2 of a Sound message with param1 Cursor: UserInterfaceList sends 0 on decide, 1 on
-    /// cancel and 2 on a cursor move.
+    /// param2 of a Sound message with param1 Cursor, as UserInterfaceList sends it.
     /// </summary>
     public enum UserInterfaceSoundCursorParam
     {
-        Focus,
-        Move,
-        Error
+        Decide,
+        Cancel,
+        Move
     }
 }
