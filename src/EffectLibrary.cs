@@ -33,7 +33,7 @@ namespace TormeBex
 		{
 			effectRotation.X = 0.0f;
 			effectRotation.Y = 0.0f;
-			effectRotation.Z = (float)gameCore.random.Next( 15, 165 );
+			effectRotation.Z = gameCore.random.Next( 15, 165 );
 			effectScaleFrom.X = 48.0f;
 			effectScaleFrom.Y = 0.0f;
 			effectScaleFrom.Z = 0.0f;
@@ -41,10 +41,9 @@ namespace TormeBex
 			effectScaleTo.Y = 128.0f;
 			effectScaleTo.Z = 0.0f;
 
-			GameObjectEffect_ID0000 backboardSmokeObject = null;
-			backboardSmokeObject = (GameObjectEffect_ID0000)( gameObjectCacheEffect_ID0000.Get() );
-			backboardSmokeObject.Initialize( gameCore, gameObjectCacheEffect_ID0000, position, effectRotation, effectScaleFrom, effectScaleTo, Vector4.One, Vector4.One, 15, textureEnergyball );
-			listEffect.Add( backboardSmokeObject );
+			GameObjectEffect_ID0000 effectObject = (GameObjectEffect_ID0000)( gameObjectCacheEffect_ID0000.Get() );
+			effectObject.Initialize( gameCore, gameObjectCacheEffect_ID0000, position, effectRotation, effectScaleFrom, effectScaleTo, Vector4.One, Vector4.One, 15, textureEnergyball );
+			listEffect.Add( effectObject );
 		}
 
 		/// <summary>
@@ -55,7 +54,7 @@ namespace TormeBex
 		{
 			effectRotation.X = 0.0f;
 			effectRotation.Y = 0.0f;
-			effectRotation.Z = (float)gameCore.random.Next( 15, 165 );
+			effectRotation.Z = gameCore.random.Next( 15, 165 );
 			effectScaleFrom.X = 0.0f;
 			effectScaleFrom.Y = 0.0f;
 			effectScaleFrom.Z = 0.0f;
@@ -63,10 +62,9 @@ namespace TormeBex
 			effectScaleTo.Y = 256.0f;
 			effectScaleTo.Z = 0.0f;
 
-			GameObjectEffect_ID0000 backboardSmokeObject = null;
-			backboardSmokeObject = (GameObjectEffect_ID0000)( gameObjectCacheEffect_ID0000.Get() );
-			backboardSmokeObject.Initialize( gameCore, gameObjectCacheEffect_ID0000, position, effectRotation, effectScaleFrom, effectScaleTo, Vector4.One, Vector4.One, 30, textureEnergyball );
-			listEffect.Add( backboardSmokeObject );
+			GameObjectEffect_ID0000 effectObject = (GameObjectEffect_ID0000)( gameObjectCacheEffect_ID0000.Get() );
+			effectObject.Initialize( gameCore, gameObjectCacheEffect_ID0000, position, effectRotation, effectScaleFrom, effectScaleTo, Vector4.One, Vector4.One, 30, textureEnergyball );
+			listEffect.Add( effectObject );
 		}
 
 		/// <summary>
@@ -82,10 +80,9 @@ namespace TormeBex
 			effectScaleTo.Y = 500.0f;
 			effectScaleTo.Z = 250.0f;
 
-			GameObjectEffect_ID0001 backboardSmokeObject = null;
-			backboardSmokeObject = (GameObjectEffect_ID0001)( gameObjectCacheEffect_ID0001.Get() );
-			backboardSmokeObject.Initialize( gameCore, gameObjectCacheEffect_ID0001, position, Vector3.Zero, effectScaleFrom, effectScaleTo, Vector4.One, Vector4.Zero, 45, texturePillar );
-			listEffect.Add( backboardSmokeObject );
+			GameObjectEffect_ID0001 effectObject = (GameObjectEffect_ID0001)( gameObjectCacheEffect_ID0001.Get() );
+			effectObject.Initialize( gameCore, gameObjectCacheEffect_ID0001, position, Vector3.Zero, effectScaleFrom, effectScaleTo, Vector4.One, Vector4.Zero, 45, texturePillar );
+			listEffect.Add( effectObject );
 		}
 	}
 }

@@ -18,17 +18,17 @@ namespace TormeBex
 		public FontDictionary(System.Collections.Generic.Dictionary<string, string> fontDictionary)
 		{
 			FontDictionaryData fontDictionaryData;
-			string[] fontDictionaryData2;
+			string[] fields;
 			foreach (System.Collections.Generic.KeyValuePair<string, string> keyValueItem in fontDictionary)
 			{
 				// Each value must be "id,u,v" of integers; fewer fields or non-numeric text throws
 				// during construction.
-				fontDictionaryData2 = keyValueItem.Value.ToString().Split(',');
-				fontDictionaryData.textureID = int.Parse(fontDictionaryData2[0].ToString());
-				fontDictionaryData.textureU = int.Parse(fontDictionaryData2[1].ToString());
-				fontDictionaryData.textureV = int.Parse(fontDictionaryData2[2].ToString());
+				fields = keyValueItem.Value.Split(',');
+				fontDictionaryData.textureID = int.Parse(fields[0]);
+				fontDictionaryData.textureU = int.Parse(fields[1]);
+				fontDictionaryData.textureV = int.Parse(fields[2]);
 				// A repeated key keeps the last entry.
-				this.fontDictionary[keyValueItem.Key.ToString()] = fontDictionaryData;
+				this.fontDictionary[keyValueItem.Key] = fontDictionaryData;
 			}
 		}
 		public void GetFontDictionaryData(string key, out FontDictionaryData fontDictionaryDataOut)

@@ -112,13 +112,13 @@ namespace TormeBex
 			// it fades slowly at first. At the halfway point, the scale weight is about 0.71 and
 			// the colour weight about 0.29.
 			t = (float)dispFrameCnt / (float)dispFrame;
-			t = (float)Math.Sin( (double)MathHelper.ToRadians( t * 90.0f ) );
+			t = (float)Math.Sin( MathHelper.ToRadians( t * 90.0f ) );
 			scale.X = ( scaleTo.X - scaleFrom.X ) * t + scaleFrom.X;
 			scale.Y = ( scaleTo.Y - scaleFrom.Y ) * t + scaleFrom.Y;
 			scale.Z = ( scaleTo.Z - scaleFrom.Z ) * t + scaleFrom.Z;
 
 			t = (float)dispFrameCnt / (float)dispFrame;
-			t = 1.0f - (float)Math.Cos( (double)MathHelper.ToRadians( t * 90.0f ) );
+			t = 1.0f - (float)Math.Cos( MathHelper.ToRadians( t * 90.0f ) );
 			renderColor.X = ( renderColorTo.X - renderColorFrom.X ) * t + renderColorFrom.X;
 			renderColor.Y = ( renderColorTo.Y - renderColorFrom.Y ) * t + renderColorFrom.Y;
 			renderColor.Z = ( renderColorTo.Z - renderColorFrom.Z ) * t + renderColorFrom.Z;
@@ -138,17 +138,17 @@ namespace TormeBex
 		//-----------------------------------------------------------------------------
 		public override void Draw( GraphicsDeviceManager graphics, ContentManager content, GameCore gameCore )
 		{
-			Effect tempEffect;
-			tempEffect = gameCore.effectLightning;
-			tempEffect.Parameters[ "matWorld" ].SetValue( matrixWorld );
-			tempEffect.Parameters[ "matView" ].SetValue( gameCore.matrixView );
-			tempEffect.Parameters[ "matProjection" ].SetValue( gameCore.matrixProjection );
-			tempEffect.Parameters[ "tex0_Tex" ].SetValue( texture );
-			tempEffect.Parameters[ "renderColor" ].SetValue( renderColor );
+			Effect effect;
+			effect = gameCore.effectLightning;
+			effect.Parameters[ "matWorld" ].SetValue( matrixWorld );
+			effect.Parameters[ "matView" ].SetValue( gameCore.matrixView );
+			effect.Parameters[ "matProjection" ].SetValue( gameCore.matrixProjection );
+			effect.Parameters[ "tex0_Tex" ].SetValue( texture );
+			effect.Parameters[ "renderColor" ].SetValue( renderColor );
 			// The technique and every parameter are set on the shared effect for each draw,
 			// because other objects reuse it.
-			tempEffect.CurrentTechnique = tempEffect.Techniques[ "Lightning" ];
-			gameCore.drawManager.DrawModel( graphics, content, tempEffect, gameCore.modelPillar );
+			effect.CurrentTechnique = effect.Techniques[ "Lightning" ];
+			gameCore.drawManager.DrawModel( graphics, content, effect, gameCore.modelPillar );
 		}
 
 		//-----------------------------------------------------------------------------

@@ -42,9 +42,7 @@ namespace TormeBex
             listRemove.Clear();
             foreach ( Track track in listTrack )
             {
-                bool teminateFlag;
-                teminateFlag = track.Update( gameCore );
-                if ( teminateFlag == true )
+                if ( track.Update( gameCore ) == true )
                 {
                     listRemove.Add( track );
                 }
@@ -198,7 +196,7 @@ namespace TormeBex
                     renderColor.A = 255;
                 }
 
-                int y;
+                int shake;
                 if ( vibration == true )
                 {
                     float t;
@@ -209,11 +207,11 @@ namespace TormeBex
                     power = t * 50.0f;
                     t = frameCnt / 3.0f;
                     t = ( float )Math.Sin( ( t * 90.0f ) * Math.PI / 180.0f );
-                    y = ( int )( t * power );
+                    shake = ( int )( t * power );
                 }
                 else
                 {
-                    y = 0;
+                    shake = 0;
                 }
 
                 gameCore.drawManager.DrawSprite2D(
@@ -221,7 +219,7 @@ namespace TormeBex
                     content,
                     gameCore.effectSprite2D,
                     texture,
-                    x1 + y,
+                    x1 + shake,
                     y1,
                     width,
                     height,
@@ -257,7 +255,6 @@ namespace TormeBex
             {
                 float df;
                 float deg;
-                int prm;
                 df = ( float )( frameCnt ) / ( float )( frame );
                 switch ( curve )
                 {
@@ -274,8 +271,7 @@ namespace TormeBex
                     default:
                         break;
                 }
-                prm = ( int )( ( end - begin ) * df + begin );
-                return prm;
+                return ( int )( ( end - begin ) * df + begin );
             }
         }
     }

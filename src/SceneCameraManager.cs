@@ -42,19 +42,19 @@ namespace TormeBex
 		/// </summary>
 		public void Update( GameCore gameCore )
 		{
-			float tempFrame;
-			float tempRadian;
+			float degree;
+			float weight;
 
 			if( positionMove == true )
 			{
 				// Cosine ease-in-out. The angle runs from 180 to 360 degrees, so the weight goes
 				// from 0 to 1. At the halfway point, the weight is 0.5.
-				tempFrame = (float)positionMoveFrameCnt / (float)positionMoveFrame;
-				tempFrame = tempFrame * 180.0f + 180.0f;
-				tempRadian = ( (float)Math.Cos( (double)MathHelper.ToRadians( tempFrame ) ) + 1.0f ) / 2.0f;
-				position.X = ( positionTo.X - positionFrom.X ) * tempRadian + positionFrom.X;
-				position.Y = ( positionTo.Y - positionFrom.Y ) * tempRadian + positionFrom.Y;
-				position.Z = ( positionTo.Z - positionFrom.Z ) * tempRadian + positionFrom.Z;
+				degree = (float)positionMoveFrameCnt / (float)positionMoveFrame;
+				degree = degree * 180.0f + 180.0f;
+				weight = ( (float)Math.Cos( MathHelper.ToRadians( degree ) ) + 1.0f ) / 2.0f;
+				position.X = ( positionTo.X - positionFrom.X ) * weight + positionFrom.X;
+				position.Y = ( positionTo.Y - positionFrom.Y ) * weight + positionFrom.Y;
+				position.Z = ( positionTo.Z - positionFrom.Z ) * weight + positionFrom.Z;
 
 				// The end frame is applied before the move stops, so the target is reached
 				// exactly. A frame value of 0 divides by zero.
@@ -70,12 +70,12 @@ namespace TormeBex
 
 			if( lookatMove == true )
 			{
-				tempFrame = (float)lookatMoveFrameCnt / (float)lookatMoveFrame;
-				tempFrame = tempFrame * 180.0f + 180.0f;
-				tempRadian = ( (float)Math.Cos( (double)MathHelper.ToRadians( tempFrame ) ) + 1.0f ) / 2.0f;
-				lookat.X = ( lookatTo.X - lookatFrom.X ) * tempRadian + lookatFrom.X;
-				lookat.Y = ( lookatTo.Y - lookatFrom.Y ) * tempRadian + lookatFrom.Y;
-				lookat.Z = ( lookatTo.Z - lookatFrom.Z ) * tempRadian + lookatFrom.Z;
+				degree = (float)lookatMoveFrameCnt / (float)lookatMoveFrame;
+				degree = degree * 180.0f + 180.0f;
+				weight = ( (float)Math.Cos( MathHelper.ToRadians( degree ) ) + 1.0f ) / 2.0f;
+				lookat.X = ( lookatTo.X - lookatFrom.X ) * weight + lookatFrom.X;
+				lookat.Y = ( lookatTo.Y - lookatFrom.Y ) * weight + lookatFrom.Y;
+				lookat.Z = ( lookatTo.Z - lookatFrom.Z ) * weight + lookatFrom.Z;
 
 				if( lookatMoveFrame == lookatMoveFrameCnt )
 				{
@@ -95,31 +95,31 @@ namespace TormeBex
 					vibrationOffsetFrom.X = vibrationOffset.X;
 					vibrationOffsetFrom.Y = vibrationOffset.Y;
 					vibrationOffsetFrom.Z = vibrationOffset.Z;
-					tempRadian = 1.0f - (float)vibrationFrameCnt / (float)vibrationFrame;
+					weight = 1.0f - (float)vibrationFrameCnt / (float)vibrationFrame;
 
 					switch( ( vibrationFrameCnt / 5 ) % 4 )
 					{
 					case 0:
-						vibrationOffsetTo.Y = vibrationPower * tempRadian;
+						vibrationOffsetTo.Y = vibrationPower * weight;
 						break;
 					case 1:
-						vibrationOffsetTo.Y = -vibrationPower * tempRadian;
+						vibrationOffsetTo.Y = -vibrationPower * weight;
 						break;
 					case 2:
-						vibrationOffsetTo.Y = vibrationPower * tempRadian;
+						vibrationOffsetTo.Y = vibrationPower * weight;
 						break;
 					case 3:
-						vibrationOffsetTo.Y = -vibrationPower * tempRadian;
+						vibrationOffsetTo.Y = -vibrationPower * weight;
 						break;
 					}
 				}
 				// Within each 5-frame segment, 1-cos eases from the previous offset toward the
 				// target. At frame 2 of 5, the weight is about 0.19.
-				tempRadian = (float)( vibrationFrameCnt % 5 ) / 5.0f;
-				tempRadian = 1.0f - (float)Math.Cos( (double)( tempRadian * 90.0f * (float)Math.PI / 180.0f ) );
-				vibrationOffset.X = ( vibrationOffsetTo.X - vibrationOffsetFrom.X ) * tempRadian + vibrationOffsetFrom.X;
-				vibrationOffset.Y = ( vibrationOffsetTo.Y - vibrationOffsetFrom.Y ) * tempRadian + vibrationOffsetFrom.Y;
-				vibrationOffset.Z = ( vibrationOffsetTo.Z - vibrationOffsetFrom.Z ) * tempRadian + vibrationOffsetFrom.Z;
+				weight = (float)( vibrationFrameCnt % 5 ) / 5.0f;
+				weight = 1.0f - (float)Math.Cos( weight * 90.0f * (float)Math.PI / 180.0f );
+				vibrationOffset.X = ( vibrationOffsetTo.X - vibrationOffsetFrom.X ) * weight + vibrationOffsetFrom.X;
+				vibrationOffset.Y = ( vibrationOffsetTo.Y - vibrationOffsetFrom.Y ) * weight + vibrationOffsetFrom.Y;
+				vibrationOffset.Z = ( vibrationOffsetTo.Z - vibrationOffsetFrom.Z ) * weight + vibrationOffsetFrom.Z;
 
 				vibrationFrameCnt++;
 				// The end is checked after incrementing, so frame must be at least 1. With 0, the
@@ -131,11 +131,11 @@ namespace TormeBex
 			}
 
 			//シェーダにカメラ位置をセット
-			Effect tempEffect;
-			tempEffect = gameCore.effectPhong;
-			tempEffect.Parameters[ "fvEyePosition" ].SetValue( position );
-			tempEffect = gameCore.effectNormalMap;
-			tempEffect.Parameters[ "fvEyePosition" ].SetValue( position );
+			Effect effect;
+			effect = gameCore.effectPhong;
+			effect.Parameters[ "fvEyePosition" ].SetValue( position );
+			effect = gameCore.effectNormalMap;
+			effect.Parameters[ "fvEyePosition" ].SetValue( position );
 		}
 
 		public void SetPosition( Vector3 position )

@@ -197,7 +197,7 @@ namespace TormeBex
 
 		public SaveLoadResult Save( System.IAsyncResult result )
 		{
-			SaveLoadResult saroku = SaveLoadResult.None;
+			SaveLoadResult saveLoadResult = SaveLoadResult.None;
 
 			StorageContainer storageContainer = null;
 			FileStream fileStream = null;
@@ -209,7 +209,7 @@ namespace TormeBex
 					StorageDevice storageDevice = Guide.EndShowStorageDeviceSelector( result );
 					if( storageDevice == null )
 					{
-						saroku = SaveLoadResult.Cancel;
+						saveLoadResult = SaveLoadResult.Cancel;
 					}
 					else if( storageDevice.IsConnected )
 					{
@@ -225,11 +225,11 @@ namespace TormeBex
 
 						storageContainer.Dispose();
 
-						saroku = SaveLoadResult.Complete;
+						saveLoadResult = SaveLoadResult.Complete;
 					}
 					else
 					{
-						saroku = SaveLoadResult.Cancel;
+						saveLoadResult = SaveLoadResult.Cancel;
 					}
 				}
 			}
@@ -237,10 +237,10 @@ namespace TormeBex
 			{
 				if( fileStream != null ) fileStream.Close();
 				if( storageContainer != null ) storageContainer.Dispose();
-				saroku = SaveLoadResult.Exception;
+				saveLoadResult = SaveLoadResult.Exception;
 			}
 
-			return saroku;
+			return saveLoadResult;
 		}
 
 		public void Serialize( FileStream stream )

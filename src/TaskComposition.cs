@@ -500,21 +500,21 @@ public class TaskComposition : TaskBase
 
                 Matrix matrix;
 
-                int tempX;
-                int tempY;
+                int column;
+                int row;
                 // Cell no maps to column no % 5 and row no / 5. The centre is at (col - 2, row -
                 // 2) * 200, so cell 0 sits at (-400, -400) and cell 24 at (400, 400). The cells
                 // are 200 wide and the planes are scaled to 100.
                 for(int no=0;no<25;no++)
                 {
-                    tempX = no % 5;
-                    tempY = no / 5;
+                    column = no % 5;
+                    row = no / 5;
 
-                    vectorTranslation.X = (tempX - 2) * 200;
+                    vectorTranslation.X = (column - 2) * 200;
                     // Plates at 0.5, highlights at 1.0 and circles at 25.0 are stacked in height
                     // so the layers do not z-fight.
                     vectorTranslation.Y = 0.5f;
-                    vectorTranslation.Z = (tempY - 2) * 200;
+                    vectorTranslation.Z = (row - 2) * 200;
 
                     matrix = Matrix.CreateScale(vectorScale) * Matrix.CreateTranslation(vectorTranslation);
 
@@ -549,19 +549,19 @@ public class TaskComposition : TaskBase
 
                 Matrix matrix;
 
-                int tempX;
-                int tempY;
+                int column;
+                int row;
                 for(int no=0;no<25;no++)
                 {
-                    tempX = no % 5;
-                    tempY = no / 5;
+                    column = no % 5;
+                    row = no / 5;
                     // Lights only the four orthogonal neighbours that a press would change. The
                     // cell under the cursor is not lit, which matches MagiccircleChange.
-                    if(CheckMagiccircleChange(tempX, tempY, pointX, pointY) == true)
+                    if(CheckMagiccircleChange(column, row, pointX, pointY) == true)
                     {
-                        vectorTranslation.X = (tempX - 2) * 200;
+                        vectorTranslation.X = (column - 2) * 200;
                         vectorTranslation.Y = 1.0f;
-                        vectorTranslation.Z = (tempY - 2) * 200;
+                        vectorTranslation.Z = (row - 2) * 200;
 
                         matrix = Matrix.CreateScale(vectorScale) * Matrix.CreateTranslation(vectorTranslation);
 
@@ -586,20 +586,18 @@ public class TaskComposition : TaskBase
 
                 effect = gameCore.effectLightning;
 
-                int tempX2;
-                int tempY2;
                 for(int no=0;no<25;no++)
                 {
-                    tempX2 = no % 5;
-                    tempY2 = no / 5;
+                    column = no % 5;
+                    row = no / 5;
 
-                    vectorTranslation.X = (tempX2 - 2) * 200;
+                    vectorTranslation.X = (column - 2) * 200;
                     vectorTranslation.Y = 25.0f;
-                    vectorTranslation.Z = (tempY2 - 2) * 200;
+                    vectorTranslation.Z = (row - 2) * 200;
 
-                    Matrix matrix2 = Matrix.CreateScale(vectorScale) * Matrix.CreateRotationY((float)(MathHelper.ToRadians(magiccircleRotate))) * Matrix.CreateTranslation(vectorTranslation);
+                    matrix = Matrix.CreateScale(vectorScale) * Matrix.CreateRotationY(MathHelper.ToRadians(magiccircleRotate)) * Matrix.CreateTranslation(vectorTranslation);
 
-                    effect.Parameters["matWorld"].SetValue(matrix2);
+                    effect.Parameters["matWorld"].SetValue(matrix);
 
                     effect.Parameters["tex0_Tex"].SetValue(textureMagiccircle[magiccircle[no]]);
 
@@ -890,19 +888,14 @@ public class TaskComposition : TaskBase
     {
         // The scramble applies shuffleTime backward presses to the solved board. The same number
         // of forward presses on the same cells undoes it, so every puzzle is solvable.
-        int temp = 0;
         int pointX = 0;
         int pointY = 0;
         int oldX = -1;
         int oldY = -1;
 
         //----------
-        // 乱数回数
-        temp = gameCore.listMagicData[magicId].shuffleTime;
-
-        //----------
         // 座標生成
-        for(int n=0;n<temp;n++)
+        for(int n=0;n<gameCore.listMagicData[magicId].shuffleTime;n++)
         {
             do
             {
