@@ -32,15 +32,15 @@ namespace TormeBex
 			// corners keep their size while the middle stretches; for left=100 and right=300 the
 			// column edges are 100, 116, 284, 300.
 			if( message == UserInterfaceMessage.Size ) {
-				x[0] = (float)left;
-				x[1] = (float)left + 16.0f;
-				x[2] = (float)right - 16.0f;
-				x[3] = (float)right;
+				x[0] = left;
+				x[1] = left + 16.0f;
+				x[2] = right - 16.0f;
+				x[3] = right;
 
-				y[0] = (float)top;
-				y[1] = (float)top + 16.0f;
-				y[2] = (float)bottom - 16.0f;
-				y[3] = (float)bottom;
+				y[0] = top;
+				y[1] = top + 16.0f;
+				y[2] = bottom - 16.0f;
+				y[3] = bottom;
 			}
 			else if( message == UserInterfaceMessage.Active ) {
 				// Only 0 and 1 are acted on; any other param1 leaves the status unchanged.

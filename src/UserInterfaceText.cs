@@ -91,7 +91,7 @@ namespace TormeBex
 						gameCore.effectSprite2D,
 						gameCore.textureFont,
 						xPos, yPos,
-						0x14,0x20,
+						20, 32,
 						-4,
 						Color.White, Color.White,
 						text[line]
@@ -118,7 +118,7 @@ namespace TormeBex
 						gameCore.textureFontJpSet,
 						gameCore.fontDictionary,
 						xPos, yPos,
-						0x20,0x20,
+						32, 32,
 						0,
 						Color.White, Color.White,
 						text[line]
