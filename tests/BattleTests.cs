@@ -7,7 +7,7 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// Jobs 8, 9 and 12: the battle, its result and the game over menu, with their rules.
+	/// The battle, its result and the game over menu, with their rules.
 	/// </summary>
 	public class BattleTests
 	{

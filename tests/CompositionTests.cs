@@ -8,7 +8,7 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// Job 7, the composition puzzle, from a new game on the first stage, and its rules.
+	/// The composition puzzle, from a new game on the first stage, and its rules.
 	/// </summary>
 	public class CompositionTests
 	{

@@ -6,8 +6,8 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// Jobs 10, 11 and 13, behind the trial check: the save point, continuing from the title and
-	/// the ending, with the storage and card timing rules.
+	/// Behind the trial check: the save point, continuing from the title and the ending, with
+	/// the storage and card timing rules.
 	/// </summary>
 	public class SaveTests
 	{

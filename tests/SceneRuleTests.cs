@@ -9,7 +9,7 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// The rules under jobs 1-6 and 14: task switching, input edges, audio requests, the story
+	/// The rules under the title and the story scenes: task switching, input edges, audio requests, the story
 	/// script commands, typed messages, the font dictionary and the new-game reset.
 	/// </summary>
 	public class SceneRuleTests

@@ -6,9 +6,10 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// Jobs 1-6 and 14 through Game1 as the program joins it.
+	/// The boot screen, the title menu, how to play, a new game, the story scenes and trial mode,
+	/// through Game1 as the program joins it.
 	/// </summary>
-	public class SceneJobTests
+	public class SceneTests
 	{
 		static List<string> Plays( Session s ) { return s.Printed().FindAll( line => line.StartsWith( "play" ) ); }
 
