@@ -419,8 +419,8 @@ namespace TormeBex
                         // Integer math multiplies before dividing so the percentage is kept; for
                         // example a base of 840 at level 1 (magicLevel 125) gives 840 * 125 / 100
                         // = 1050.
-                        int pooldamage = (GetEnemyDamage(gameCore) * magicLevel) / 100;
-                        enemy.hitPoint -= pooldamage;
+                        int damage = (GetEnemyDamage(gameCore) * magicLevel) / 100;
+                        enemy.hitPoint -= damage;
                         // The value is clamped to 0 because BattleFinish and EnemyDeadCheck
                         // compare hit points with 0 exactly, and a negative value would never
                         // match.
@@ -433,7 +433,7 @@ namespace TormeBex
                         MagicData magicData = gameCore.listMagicData[player.listMagic[turn]];
                         textMessage.Put(magicData.name + stringBattleMessage_PlayerAttack1);
                         textMessage.Put(stringBattleMessage_PlayerAttack2);
-                        textMessage.Put(pooldamage.ToString() + stringBattleMessage_PlayerAttack3);
+                        textMessage.Put(damage.ToString() + stringBattleMessage_PlayerAttack3);
                         textMessage.Put(stringBattleMessage_PlayerAttack4);
                         textMessage.Put(stringBattleMessage_PlayerAttack5 + player.attack[0].ToString());
                         textMessage.Put(stringBattleMessage_PlayerAttack6 + player.attack[1].ToString());
@@ -444,7 +444,7 @@ namespace TormeBex
                         // and it runs after the state change.
                         EnterStatus(BattleStatus.EnemyDeadCheck);
 
-                        gameCore.stageManager.OnEvent(StageEvent.SetDamage, pooldamage);
+                        gameCore.stageManager.OnEvent(StageEvent.SetDamage, damage);
                     }
                     break;
 
@@ -493,8 +493,8 @@ namespace TormeBex
                     }
                     else if (step == 4)
                     {
-                        int pooldamage = GetPlayerDamage(gameCore);
-                        player.hitPoint -= pooldamage;
+                        int damage = GetPlayerDamage(gameCore);
+                        player.hitPoint -= damage;
                         // The value is clamped for the same reason: PlayerDeadCheck and
                         // BattleFinish test for exactly 0.
                         if (player.hitPoint < 0)
@@ -502,7 +502,7 @@ namespace TormeBex
                             player.hitPoint = 0;
                         }
                         textMessage.Put(stageData.enemyName + stringBattleMessage_EnemyAttack1);
-                        textMessage.Put(pooldamage + stringBattleMessage_EnemyAttack2);
+                        textMessage.Put(damage + stringBattleMessage_EnemyAttack2);
 
                         EnterStatus(BattleStatus.PlayerDeadCheck);
                     }
@@ -890,7 +890,7 @@ namespace TormeBex
             }
 
             int damage = 0;
-            int poolDamage = 0;
+            int damageRate = 0;
 
             MagicData magicData = gameCore.listMagicData[player.listMagic[turn]];
 
@@ -910,10 +910,10 @@ namespace TormeBex
                 // enemy.damage holds low/high pairs per element (index 2i is low, 2i+1 is high),
                 // so element i rolls in [low, high). Random.Next excludes the upper bound, and
                 // equal bounds return the low value.
-                poolDamage = gameCore.random.Next(enemy.damage[i * 2], enemy.damage[i * 2 + 1]);
+                damageRate = gameCore.random.Next(enemy.damage[i * 2], enemy.damage[i * 2 + 1]);
                 // The roll is a percentage of the element's current strength; for example, attack
                 // 180 with a roll of 120 adds 180 * 120 / 100 = 216 to the total.
-                damage += (player.attack[i] * poolDamage) / 100;
+                damage += (player.attack[i] * damageRate) / 100;
             }
 
             return damage;
