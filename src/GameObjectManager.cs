@@ -39,12 +39,10 @@ namespace TormeBex
 		}
 		public float Direction(Vector3 positionFrom, Vector3 positionTo)
 		{
-			float direction;
 			float distanceX = positionTo.X - positionFrom.X;
 			float distanceY = positionTo.Y - positionFrom.Y;
 			// Only X and Y are used; height does not change the direction.
-			direction = GameMath.GetDirection(distanceX, distanceY);
-			return direction;
+			return GameMath.GetDirection(distanceX, distanceY);
 		}
 		public float Direction(GameObjectBase gameObjectFrom, GameObjectBase gameObjectTo)
 		{

@@ -67,8 +67,7 @@ namespace TormeBex
 			// manager keeps calling Update during the fade out.
 			if( isExit == false )
 			{
-				ScenarioReturnVal scenarioRetVal = ScenarioReturnVal.None;
-				scenarioRetVal = scenario.Update( inputManager, audioManager );
+				ScenarioReturnVal scenarioRetVal = scenario.Update( inputManager, audioManager );
 				if( scenarioRetVal == ScenarioReturnVal.Terminate )
 				{
 					isExit = true;
