@@ -49,8 +49,7 @@ namespace TormeBex
 			{
 				// Cosine ease-in-out. The angle runs from 180 to 360 degrees, so the weight goes
 				// from 0 to 1. At the halfway point, the weight is 0.5.
-				degree = (float)positionMoveFrameCnt / (float)positionMoveFrame;
-				degree = degree * 180.0f + 180.0f;
+				degree = (float)positionMoveFrameCnt / (float)positionMoveFrame * 180.0f + 180.0f;
 				weight = ( (float)Math.Cos( MathHelper.ToRadians( degree ) ) + 1.0f ) / 2.0f;
 				position.X = ( positionTo.X - positionFrom.X ) * weight + positionFrom.X;
 				position.Y = ( positionTo.Y - positionFrom.Y ) * weight + positionFrom.Y;
@@ -70,8 +69,7 @@ namespace TormeBex
 
 			if( lookatMove == true )
 			{
-				degree = (float)lookatMoveFrameCnt / (float)lookatMoveFrame;
-				degree = degree * 180.0f + 180.0f;
+				degree = (float)lookatMoveFrameCnt / (float)lookatMoveFrame * 180.0f + 180.0f;
 				weight = ( (float)Math.Cos( MathHelper.ToRadians( degree ) ) + 1.0f ) / 2.0f;
 				lookat.X = ( lookatTo.X - lookatFrom.X ) * weight + lookatFrom.X;
 				lookat.Y = ( lookatTo.Y - lookatFrom.Y ) * weight + lookatFrom.Y;
